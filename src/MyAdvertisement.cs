@@ -1,0 +1,109 @@
+using AppodealAds.Unity.Api;
+using AppodealAds.Unity.Common;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Analytics;
+
+/// <summary>
+/// Appodeal wrapper that shows ads, logs their outcome to Unity Analytics and grants bonus bones.
+/// </summary>
+public class MyAdvertisement : MonoBehaviour, IInterstitialAdListener, IRewardedVideoAdListener
+{
+    private string appKey = "YOUR_APPODEAL_APP_KEY";
+    bool testing = false;
+    Bones bonesScript;
+
+    // После просмотра рекламного ролика добываем
+    int bonesCountForRewardedVideo = 50;
+
+    void Start()
+    {
+        bonesScript = FindObjectOfType<Bones>();
+        // Callbacks are registered here and again in Init, so they point at this component
+        // whichever of the two runs first.
+        Appodeal.setRewardedVideoCallbacks(this);
+        Appodeal.setInterstitialCallbacks(this);
+
+    }
+
+    public void Init()
+    {
+        Appodeal.setTesting(testing);
+        Appodeal.setRewardedVideoCallbacks(this);
+        Appodeal.setInterstitialCallbacks(this);
+        // 129 = 128 (rewarded video) + 1 (interstitial), which enables both types that the show
+        // calls below use.
+        Appodeal.initialize(appKey, 129);
+    }
+    
+    public void ShowRewardedVideo()
+    {
+        Appodeal.show(128);
+    }
+
+    public void ShowInterstitial()
+    {
+        Appodeal.show(1);
+    }
+
+    private IEnumerator VideoFinished()
+    {
+        // bonesScript is found in Start, so the reward needs a Bones object in the scene.
+        bonesScript.SetNewBones(bonesCountForRewardedVideo);
+        // Пока кости летят - не даём запускать новую анимацию
+        while (bonesScript.IsRun())
+        {
+            yield return null;
+        }
+    }
+
+    public void onInterstitialLoaded(){ }
+
+    public void onInterstitialFailedToLoad()
+    {
+        string key0 = "Appodeal_Interstitial";
+        Dictionary<string, object> hash = new Dictionary<string, object>();
+        // The "showed" flag tells failed loads (false) apart from completed ads (true) under one
+        // event name.
+        hash.Add("showed", false);
+        Analytics.CustomEvent(key0, hash);
+    }
+
+    public void onInterstitialShown(){ }
+
+    public void onInterstitialClicked(){ }
+
+    public void onInterstitialClosed()
+    {
+        string key0 = "Appodeal_Interstitial";
+        Dictionary<string, object> hash = new Dictionary<string, object>();
+        hash.Add("showed", true);
+        Analytics.CustomEvent(key0, hash);
+        // A closed interstitial starts the same bone reward as a finished rewarded video.
+        StartCoroutine(VideoFinished());
+    }
+
+    public void onRewardedVideoLoaded(){ }
+
+    public void onRewardedVideoFailedToLoad()
+    {
+        string key0 = "Appodeal_RewardedVideo";
+        Dictionary<string, object> hash = new Dictionary<string, object>();
+        hash.Add("showed", false);
+        Analytics.CustomEvent(key0, hash);
+    }
+
+    public void onRewardedVideoShown(){ }
+
+    public void onRewardedVideoClosed(){ }
+
+    public void onRewardedVideoFinished(int amount, string name)
+    {
+        string key0 = "Appodeal_RewardedVideo";
+        Dictionary<string, object> hash = new Dictionary<string, object>();
+        hash.Add("showed", true);
+        Analytics.CustomEvent(key0, hash);
+        StartCoroutine(VideoFinished());
+    }
+}

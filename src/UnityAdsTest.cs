@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class UnityAdsTest : MonoBehaviour
+{
+    public void Show()
+    {
+    }
+}
