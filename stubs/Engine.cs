@@ -188,7 +188,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime => 1f / 60f;
-        public static float time => Engine.frame * deltaTime;
         public static float timeSinceLevelLoad => (Engine.frame - Engine.levelLoadFrame) * deltaTime;
     }
 
@@ -199,7 +198,7 @@ namespace UnityEngine
         public static float dpi => 160f;
     }
 
-    public enum RuntimePlatform { WindowsPlayer, IPhonePlayer, Android }
+    public enum RuntimePlatform { IPhonePlayer, Android }
 
     public static class Application
     {
@@ -219,9 +218,9 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Space, Return }
+    public enum KeyCode { Escape }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {

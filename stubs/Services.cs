@@ -97,7 +97,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Component
     {
-        public Sprite sprite;
         public int sortingOrder;
     }
 
@@ -130,7 +129,7 @@ namespace UnityEngine
         readonly string className;
         readonly List<(string method, object[] args)> calls = new List<(string, object[])>();
 
-        public AndroidJavaObject(string className, params object[] args)
+        public AndroidJavaObject(string className)
         {
             this.className = className;
         }
