@@ -85,7 +85,7 @@ public static class Host
         Touch(TouchPhase.Ended, x, y, 0f, 0f);
     }
 
-    static void Touch(TouchPhase phase, float x, float y, float dx, float dy)
+    public static void Touch(TouchPhase phase, float x, float y, float dx, float dy)
     {
         Engine.Frame(new[] { new Touch { phase = phase, position = new Vector2(x, y), deltaPosition = new Vector2(dx, dy), deltaTime = Time.deltaTime } });
     }

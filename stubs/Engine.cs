@@ -94,6 +94,7 @@ namespace UnityEngine
             }
             foreach (GameObject go in objects.Where(g => g.transform.parent == null && !g.keep).ToList())
                 Object.Destroy(go);
+            behaviours.RemoveAll(b => !b);
             activeScene = name;
             levelLoadFrame = frame;
             Console.WriteLine("scene: " + name);

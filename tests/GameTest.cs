@@ -90,9 +90,4 @@ public abstract class GameTest : IDisposable
             Assert.Equal(visible.curRotNum, c.curRotNum);
         }
     }
-
-    protected static void Touch(TouchPhase phase, float x, float y, float dx)
-    {
-        Engine.Frame(new[] { new Touch { phase = phase, position = new Vector2(x, y), deltaPosition = new Vector2(dx, 0f), deltaTime = Time.deltaTime } });
-    }
 }

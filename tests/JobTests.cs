@@ -119,11 +119,11 @@ public class JobTests : GameTest
         OpenLevel(1);
         Assert.Equal("Tile13 Tile11 Tile12", Row(1));
         Transform first = Cell(1, 1).transform;
-        Touch(TouchPhase.Began, 960, 864, 0);
+        Host.Touch(TouchPhase.Began, 960, 864, 0f, 0f);
         for (int i = 0; i < 10; i++)
-            Touch(TouchPhase.Moved, 960 - 10 * i, 864, -10);
+            Host.Touch(TouchPhase.Moved, 950 - 10 * i, 864, -10f, 0f);
         Assert.InRange(first.position.x, -1.5f * cellSize, -1.2f * cellSize);
-        Touch(TouchPhase.Ended, 860, 864, 0);
+        Host.Touch(TouchPhase.Ended, 860, 864, 0f, 0f);
         Run("wait 1");
         Assert.Equal(-cellSize, first.position.x, 0.001f);
 
