@@ -40,7 +40,8 @@ public static class Host
                 case "click": Click(rest); break;
                 case "tap": Drag(Numbers(rest, 2).Concat(new[] { 0f, 0f }).ToArray()); break;
                 case "drag": Drag(Numbers(rest, 4)); break;
-                case "key": Engine.Frame(keys: new[] { Enum.Parse<KeyCode>(rest) }); break;
+                // A frame with no key first, so that each key command is a new press.
+                case "key": KeyCode key = Enum.Parse<KeyCode>(rest); Engine.Frame(); Engine.Frame(keys: new[] { key }); break;
                 case "wait": for (int i = Mathf.RoundToInt(Numbers(rest, 1)[0] * 60f); i > 0; i--) Engine.Frame(); break;
                 case "show": Show(); break;
                 case "": break;

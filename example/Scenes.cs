@@ -113,23 +113,17 @@ public static class Scenes
 
     /// <summary>
     /// The plus of 27 cells: the visible 3 × 3 and the arms of copies. Row ((level − 1) mod 3) + 1
-    /// starts shifted one cell to the right and the centre tile turned once. The visible cells
-    /// are made after the copies, so of a tile's copies turning together the visible one ends its
-    /// turn last and a solved board is seen once.
+    /// starts shifted one cell to the right and the centre tile turned once.
     /// </summary>
     static void Board(int level)
     {
         int shiftedRow = (level - 1) % 3 + 1;
-        foreach (bool visiblePass in new[] { false, true })
-            for (int r = 0; r <= 5; r++)
-                for (int c = 0; c <= 5; c++)
+        for (int r = 0; r <= 5; r++)
+            for (int c = 0; c <= 5; c++)
+                if (r >= 1 && r <= 3 || c >= 1 && c <= 3)
                 {
-                    bool inRows = r >= 1 && r <= 3, inColumns = c >= 1 && c <= 3;
-                    if ((inRows || inColumns) && (inRows && inColumns) == visiblePass)
-                    {
-                        int row = Visible(r), column = row == shiftedRow ? Visible(Visible(c) - 1) : Visible(c);
-                        Cell(row, column, r, c, row == 2 && column == 2 ? 3 : 0);
-                    }
+                    int row = Visible(r), column = row == shiftedRow ? Visible(Visible(c) - 1) : Visible(c);
+                    Cell(row, column, r, c, row == 2 && column == 2 ? 3 : 0);
                 }
     }
 

@@ -71,8 +71,6 @@ public class LevelEnd : MonoBehaviour
 
 	private IEnumerator ReplayThisLevel()
 	{
-		if(SoundsControll.Instance) { SoundsControll.Instance.PlayButton(); }
-
 		float fadeTime = GameObject.Find ("ScenesFadeController").GetComponent<ScenesFading>().beginFade (1);
 		yield return new WaitForSeconds (fadeTime);
 		SceneManager.LoadScene ( (System.Convert.ToInt32 (SceneManager.GetActiveScene ().name)).ToString ());

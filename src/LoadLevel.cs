@@ -40,7 +40,7 @@ public class LoadLevel : MonoBehaviour
 	{
 		// Возвращение в главное меню по нажатию Escape 
 		if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
-			if (Input.GetKey (KeyCode.Escape)) {
+			if (Input.GetKeyDown (KeyCode.Escape)) {
 				if(SoundsControll.Instance) { SoundsControll.Instance.PlayButton(); }
 				StartCoroutine (loadMainMenu ());
 			}

@@ -201,10 +201,10 @@ public class MainMenuManager : MonoBehaviour
         // otherwise quits.
         if (Application.platform == RuntimePlatform.IPhonePlayer || Application.platform == RuntimePlatform.Android) {
             // Закрытие настроек по нажатию Escape 
-            if (Input.GetKey(KeyCode.Escape) && showSettings) {
+            if (Input.GetKeyDown(KeyCode.Escape) && showSettings) {
                 HideSettings();
             // Вывод приложения из фона по нажатию Escape 
-            } else if (Input.GetKey(KeyCode.Escape)) {
+            } else if (Input.GetKeyDown(KeyCode.Escape)) {
                 Application.Quit();
             }
         }

@@ -235,17 +235,19 @@ namespace UnityEngine
     public static class Input
     {
         static Touch[] touches = new Touch[0];
-        static KeyCode[] keys = new KeyCode[0];
+        static KeyCode[] keys = new KeyCode[0], lastKeys = new KeyCode[0];
 
         internal static void Set(Touch[] frameTouches, KeyCode[] frameKeys)
         {
             touches = frameTouches ?? new Touch[0];
+            lastKeys = keys;
             keys = frameKeys ?? new KeyCode[0];
         }
 
         public static int touchCount => touches.Length;
         public static Touch GetTouch(int index) => touches[index];
-        public static bool GetKey(KeyCode key) => keys.Contains(key);
+        /// <summary>True on the frame the key goes down: held now, not in the frame before.</summary>
+        public static bool GetKeyDown(KeyCode key) => keys.Contains(key) && !lastKeys.Contains(key);
     }
 
     public static class Debug

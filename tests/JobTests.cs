@@ -47,7 +47,9 @@ public class JobTests : GameTest
         Run("click Close Settings");
         Assert.False(menu.GetBool("ShowSettings"));
 
-        Run("click Settings", "key Escape");
+        Run("click Settings");
+        for (int i = 0; i < 3; i++)
+            Engine.Frame(keys: new[] { KeyCode.Escape });
         Assert.False(menu.GetBool("ShowSettings"));
         Assert.False(Engine.quit);
         Run("key Escape");
@@ -164,6 +166,9 @@ public class JobTests : GameTest
         Assert.True(File.Exists(Path.Combine(folder, "MG_Screenshot.png")));
         Assert.False(Hidden("Level End Menu"));
         Assert.True(Hidden("Help Eye"));
+
+        Run("click Next", "wait 1", "drag 960 540 -324 0", "wait 1", "tap 960 540", "wait 4");
+        Assert.Single(Regex.Matches(Output, "analytics: LevelEnd level=Level_2"));
     }
 
     [Fact]

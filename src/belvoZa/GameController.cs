@@ -71,7 +71,7 @@ namespace belvoZa
 			// and touch handling is skipped for this frame.
 			if (Application.platform == RuntimePlatform.Android || Application.platform == RuntimePlatform.IPhonePlayer) // Back button
 			{
-				if (Input.GetKey (KeyCode.Escape)) 
+				if (Input.GetKeyDown (KeyCode.Escape)) 
 				{
 					if (SoundsControll.Instance) {
 						SoundsControll.Instance.PlayButton ();
@@ -85,9 +85,11 @@ namespace belvoZa
             if (Input.touchCount > 0)
             {
                 // Only the finger that began the gesture is followed. If touch 0 is another
-                // finger, the stored touch is kept and its old phase is handled again.
+                // finger, the stored touch is kept; a stored move is not replayed but ends the drag.
                 if (mainTouch.fingerId == Input.GetTouch(0).fingerId)
                     mainTouch = Input.GetTouch(0);
+                else if (mainTouch.phase == TouchPhase.Moved)
+                    mainTouch.phase = TouchPhase.Ended;
                 switch (mainTouch.phase)
                 {
                     case TouchPhase.Began:
@@ -582,8 +584,10 @@ namespace belvoZa
             tr.GetComponent<SpriteRenderer>().sortingOrder = 0;
             tr.GetChild(0).GetComponentInChildren<SpriteRenderer>().sortingOrder = 1;
             tr.GetComponent<CellInfo>().changeRotNum();
-            // Touch input is re-enabled once per rotated cell, so it comes back when the first of
-            // the parallel coroutines ends.
+            // The tile and its copies turn in parallel; only the visible one ends the turn, so
+            // touches come back and the end of the level is checked once.
+            if (!getCellsInVisibleZone().Contains(tr))
+                yield break;
             ignoreAllTouches = false;
             ended = true;
             if (SoundsControll.Instance)
