@@ -530,7 +530,7 @@ namespace belvoZa
 
             if (endOfLevel())
             {
-                StartCoroutine(endOfLevelСonfirmed());
+                StartCoroutine(endOfLevelConfirmed());
             }
         }
 
@@ -597,7 +597,7 @@ namespace belvoZa
 
             if (endOfLevel())
             {
-                StartCoroutine(endOfLevelСonfirmed());
+                StartCoroutine(endOfLevelConfirmed());
             }
         }
 
@@ -782,7 +782,7 @@ namespace belvoZa
             }
         }
 
-        IEnumerator endOfLevelСonfirmed()
+        IEnumerator endOfLevelConfirmed()
         {
             Scene scene = SceneManager.GetActiveScene();
             // The scene name must be the plain level number, since Convert.ToInt32 throws on any
