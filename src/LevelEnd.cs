@@ -44,11 +44,11 @@ public class LevelEnd : MonoBehaviour
 	{
 		if(SoundsControll.Instance) { SoundsControll.Instance.PlayButton(); }
 
-		string key0 = "LevelReplay";
-		Dictionary<string, object> hash = new Dictionary<string, object>();
+		string nameOfEvent = "LevelReplay";
+		Dictionary<string, object> param = new Dictionary<string, object>();
 		// For scene "12" this logs level "Level_12".
-		hash.Add ("level", "Level_" + SceneManager.GetActiveScene().name);
-		Analytics.CustomEvent(key0, hash);
+		param.Add ("level", "Level_" + SceneManager.GetActiveScene().name);
+		Analytics.CustomEvent(nameOfEvent, param);
 
 		StartCoroutine(ReplayThisLevel());
 	}

@@ -62,12 +62,12 @@ public class MyAdvertisement : MonoBehaviour, IInterstitialAdListener, IRewarded
 
     public void onInterstitialFailedToLoad()
     {
-        string key0 = "Appodeal_Interstitial";
-        Dictionary<string, object> hash = new Dictionary<string, object>();
+        string nameOfEvent = "Appodeal_Interstitial";
+        Dictionary<string, object> param = new Dictionary<string, object>();
         // The "showed" flag tells failed loads (false) apart from completed ads (true) under one
         // event name.
-        hash.Add("showed", false);
-        Analytics.CustomEvent(key0, hash);
+        param.Add("showed", false);
+        Analytics.CustomEvent(nameOfEvent, param);
     }
 
     public void onInterstitialShown(){ }
@@ -76,10 +76,10 @@ public class MyAdvertisement : MonoBehaviour, IInterstitialAdListener, IRewarded
 
     public void onInterstitialClosed()
     {
-        string key0 = "Appodeal_Interstitial";
-        Dictionary<string, object> hash = new Dictionary<string, object>();
-        hash.Add("showed", true);
-        Analytics.CustomEvent(key0, hash);
+        string nameOfEvent = "Appodeal_Interstitial";
+        Dictionary<string, object> param = new Dictionary<string, object>();
+        param.Add("showed", true);
+        Analytics.CustomEvent(nameOfEvent, param);
         // A closed interstitial starts the same bone reward as a finished rewarded video.
         StartCoroutine(VideoFinished());
     }
@@ -88,10 +88,10 @@ public class MyAdvertisement : MonoBehaviour, IInterstitialAdListener, IRewarded
 
     public void onRewardedVideoFailedToLoad()
     {
-        string key0 = "Appodeal_RewardedVideo";
-        Dictionary<string, object> hash = new Dictionary<string, object>();
-        hash.Add("showed", false);
-        Analytics.CustomEvent(key0, hash);
+        string nameOfEvent = "Appodeal_RewardedVideo";
+        Dictionary<string, object> param = new Dictionary<string, object>();
+        param.Add("showed", false);
+        Analytics.CustomEvent(nameOfEvent, param);
     }
 
     public void onRewardedVideoShown(){ }
@@ -100,10 +100,10 @@ public class MyAdvertisement : MonoBehaviour, IInterstitialAdListener, IRewarded
 
     public void onRewardedVideoFinished(int amount, string name)
     {
-        string key0 = "Appodeal_RewardedVideo";
-        Dictionary<string, object> hash = new Dictionary<string, object>();
-        hash.Add("showed", true);
-        Analytics.CustomEvent(key0, hash);
+        string nameOfEvent = "Appodeal_RewardedVideo";
+        Dictionary<string, object> param = new Dictionary<string, object>();
+        param.Add("showed", true);
+        Analytics.CustomEvent(nameOfEvent, param);
         StartCoroutine(VideoFinished());
     }
 }
