@@ -433,23 +433,23 @@ namespace belvoZa
         }
 
         // Moving cell to the grid position
-        IEnumerator moveCells(float delta, Transform firstCell)
+        IEnumerator moveCells(float targetPoint, Transform firstCell)
         {
             float returnSpeed = 7;
             mustNotReplace = true;
 
-            float temp = 0f;
+            float covered = 0f;
             float distance;
             switch (typeOfMoving)
             {
                 case TypeOfMoving.Horizontal:
-                    distance = delta - firstCell.position.x;
-                    // temp counts the distance covered. The loop ends once temp reaches or passes
-                    // distance in its direction, so the last frame can overshoot; the exact
-                    // placement below corrects it.
-                    while (Mathf.Sign(distance) * (temp - distance) < 0f)
+                    distance = targetPoint - firstCell.position.x;
+                    // The loop ends once the distance covered reaches or passes distance in its
+                    // direction, so the last frame can overshoot; the exact placement below
+                    // corrects it.
+                    while (Mathf.Sign(distance) * (covered - distance) < 0f)
                     {
-                        temp += Mathf.Sign(distance) * (Time.deltaTime * returnSpeed);
+                        covered += Mathf.Sign(distance) * (Time.deltaTime * returnSpeed);
                         for (int i = 0; i < listOfMovingCells.Count; i++)
                             listOfMovingCells[i].transform.position = new Vector3(listOfMovingCells[i].transform.position.x + Mathf.Sign(distance) * (Time.deltaTime * returnSpeed),
                                                                                   listOfMovingCells[i].transform.position.y,
@@ -462,10 +462,10 @@ namespace belvoZa
                     }
                     break;
                 case TypeOfMoving.Vertical:
-                    distance = delta - firstCell.position.y;
-                    while (Mathf.Sign(distance) * (temp - distance) < 0f)
+                    distance = targetPoint - firstCell.position.y;
+                    while (Mathf.Sign(distance) * (covered - distance) < 0f)
                     {
-                        temp += Mathf.Sign(distance) * (Time.deltaTime * returnSpeed);
+                        covered += Mathf.Sign(distance) * (Time.deltaTime * returnSpeed);
                         for (int i = 0; i < listOfMovingCells.Count; i++)
                             listOfMovingCells[i].transform.position = new Vector3(listOfMovingCells[i].transform.position.x,
                                                                                   listOfMovingCells[i].transform.position.y + Mathf.Sign(distance) * (Time.deltaTime * returnSpeed),
@@ -492,23 +492,23 @@ namespace belvoZa
             {
                 case TypeOfMoving.Horizontal:
                     for (int i = 0; i < listOfMovingCells.Count; i++)
-                        listOfMovingCells[i].transform.position = new Vector3(delta + i * cellSize,
+                        listOfMovingCells[i].transform.position = new Vector3(targetPoint + i * cellSize,
                                                                               listOfMovingCells[i].transform.position.y,
                                                                               0);
 
                     for (int i = 0; i < listOfMovingCells_2.Count; i++)
-                        listOfMovingCells_2[i].transform.position = new Vector3(delta + (i + cellsInLine / 2) * cellSize,
+                        listOfMovingCells_2[i].transform.position = new Vector3(targetPoint + (i + cellsInLine / 2) * cellSize,
                                                                               listOfMovingCells_2[i].transform.position.y,
                                                                               0);
                     break;
                 case TypeOfMoving.Vertical:
                     for (int i = 0; i < listOfMovingCells.Count; i++)
                         listOfMovingCells[i].transform.position = new Vector3(listOfMovingCells[i].transform.position.x,
-                                                                              delta - i * cellSize,
+                                                                              targetPoint - i * cellSize,
                                                                               0);
                     for (int i = 0; i < listOfMovingCells_2.Count; i++)
                         listOfMovingCells_2[i].transform.position = new Vector3(listOfMovingCells_2[i].transform.position.x,
-                                                                              delta - (i + cellsInLine / 2) * cellSize,
+                                                                              targetPoint - (i + cellsInLine / 2) * cellSize,
                                                                               0);
                     break;
                 default:
