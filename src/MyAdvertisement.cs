@@ -32,19 +32,18 @@ public class MyAdvertisement : MonoBehaviour, IInterstitialAdListener, IRewarded
         Appodeal.setTesting(testing);
         Appodeal.setRewardedVideoCallbacks(this);
         Appodeal.setInterstitialCallbacks(this);
-        // 129 = 128 (rewarded video) + 1 (interstitial), which enables both types that the show
-        // calls below use.
-        Appodeal.initialize(appKey, 129);
+        // Enables both types that the show calls below use.
+        Appodeal.initialize(appKey, Appodeal.REWARDED_VIDEO | Appodeal.INTERSTITIAL);
     }
     
     public void ShowRewardedVideo()
     {
-        Appodeal.show(128);
+        Appodeal.show(Appodeal.REWARDED_VIDEO);
     }
 
     public void ShowInterstitial()
     {
-        Appodeal.show(1);
+        Appodeal.show(Appodeal.INTERSTITIAL);
     }
 
     private IEnumerator VideoFinished()

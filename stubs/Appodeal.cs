@@ -29,8 +29,8 @@ namespace AppodealAds.Unity.Api
 {
     public class Appodeal
     {
-        const int INTERSTITIAL = 1;
-        const int REWARDED_VIDEO = 128;
+        public const int INTERSTITIAL = 1;
+        public const int REWARDED_VIDEO = 128;
 
         static int initializedTypes;
         static IInterstitialAdListener interstitialListener;
